@@ -1,0 +1,6 @@
+namespace ZonosApp {
+    
+    
+    public partial class Contact {
+    }
+}

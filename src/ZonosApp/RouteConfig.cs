@@ -1,0 +1,15 @@
+using Microsoft.AspNet.FriendlyUrls;
+using System.Web.Routing;
+
+namespace ZonosApp
+{
+    public static class RouteConfig
+    {
+        public static void RegisterRoutes(RouteCollection routes)
+        {
+            var settings = new FriendlyUrlSettings();
+            settings.AutoRedirectMode = RedirectMode.Off;
+            routes.EnableFriendlyUrls(settings);
+        }
+    }
+}
