@@ -1,0 +1,34 @@
+using System.Text;
+using Xunit;
+
+namespace ZonosApp.Tests
+{
+    [Collection("site")]
+    public class RelayTests
+    {
+        private static string Post(string body)
+        {
+            using var client = new HttpClient();
+            var content = new StringContent(body, Encoding.UTF8, "application/x-www-form-urlencoded");
+            return client.PostAsync("http://127.0.0.1:8080/", content).Result.Content.ReadAsStringAsync().Result;
+        }
+
+        [Fact]
+        public void PostIsDecodedLoggedAndForwardedWithTheConfiguredHeaders()
+        {
+            var json = "{\"a\":" + DateTime.Now.Ticks + "}";
+
+            var answer = Post(Uri.EscapeDataString(json));
+
+            Assert.Equal("{\"version\":\"" + SiteFixture.Setting("zonosversionvalue") + "\",\"received\":" + json + "}", answer);
+            var logs = Directory.GetFiles(SiteFixture.SiteFolder, "*InfoLog_*", SearchOption.AllDirectories);
+            Assert.Contains(logs, log => File.ReadAllText(log).Contains("Message: " + json));
+        }
+
+        [Fact]
+        public void EmptyPostGetsTheCode400Answer()
+        {
+            Assert.Equal("{\"code\":400,\"message\":\"Unable to process JSON\"}", Post(""));
+        }
+    }
+}
