@@ -1,3 +1,4 @@
+using System.Diagnostics;
 using System.Text;
 using Xunit;
 
@@ -6,6 +7,13 @@ namespace ZonosApp.Tests
     [Collection("site")]
     public class RelayTests
     {
+        private readonly SiteFixture site;
+
+        public RelayTests(SiteFixture site)
+        {
+            this.site = site;
+        }
+
         private static string Post(string body)
         {
             using var client = new HttpClient();
@@ -29,6 +37,21 @@ namespace ZonosApp.Tests
         public void EmptyPostGetsTheCode400Answer()
         {
             Assert.Equal("{\"code\":400,\"message\":\"Unable to process JSON\"}", Post(""));
+        }
+
+        [Fact]
+        public void FailedCallGetsTheErrorAnswer()
+        {
+            Process.Start("pkill", "-f ZonosHook.dll").WaitForExit();
+            try
+            {
+                Assert.StartsWith("[{\"Error\":", Post("%7B%7D"));
+            }
+            finally
+            {
+                site.Dispose();
+                site.Start();
+            }
         }
     }
 }

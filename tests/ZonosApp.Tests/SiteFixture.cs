@@ -11,10 +11,19 @@ namespace ZonosApp.Tests
     {
         public static readonly string Root = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../.."));
         public static readonly string SiteFolder = Path.Combine(Root, "src/ZonosApp");
-        private readonly Process start = Process.Start(Path.Combine(Root, "start.sh"));
+        private Process start;
 
         public SiteFixture()
         {
+            Start();
+        }
+
+        /// <summary>
+        /// Runs start.sh and waits until the site answers.
+        /// </summary>
+        public void Start()
+        {
+            start = Process.Start(Path.Combine(Root, "start.sh"));
             using var client = new HttpClient();
             for (var tries = 0; ; tries++)
             {
@@ -43,6 +52,7 @@ namespace ZonosApp.Tests
         public void Dispose()
         {
             start.Kill(true);
+            start.WaitForExit();
         }
     }
 
