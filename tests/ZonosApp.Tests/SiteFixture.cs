@@ -25,7 +25,7 @@ namespace ZonosApp.Tests
         {
             start = Process.Start(Path.Combine(Root, "start.sh"));
             using var client = new HttpClient();
-            for (var tries = 0; ; tries++)
+            for (var tries = 0; tries < 180; tries++)
             {
                 try
                 {
@@ -34,11 +34,12 @@ namespace ZonosApp.Tests
                         return;
                     }
                 }
-                catch (AggregateException) when (tries < 180)
+                catch (AggregateException)
                 {
                 }
                 Thread.Sleep(1000);
             }
+            throw new TimeoutException("The site did not answer within three minutes of start.sh");
         }
 
         /// <summary>
