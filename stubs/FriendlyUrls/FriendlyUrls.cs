@@ -47,11 +47,12 @@ namespace Microsoft.AspNet.FriendlyUrls
         public override RouteData GetRouteData(HttpContextBase httpContext)
         {
             var path = httpContext.Request.AppRelativeCurrentExecutionFilePath;
-            if (Path.HasExtension(path) || !HostingEnvironment.VirtualPathProvider.FileExists(path + ".aspx"))
+            var page = path + ".aspx";
+            if (Path.HasExtension(path) || !HostingEnvironment.VirtualPathProvider.FileExists(page))
             {
                 return null;
             }
-            return new RouteData(this, new MobileMasterPageRouteHandler(path + ".aspx"));
+            return new RouteData(this, new MobileMasterPageRouteHandler(page));
         }
 
         public override VirtualPathData GetVirtualPath(RequestContext requestContext, RouteValueDictionary values)
