@@ -53,13 +53,13 @@ namespace ZonosApp
                   
             try
             {
-                var httpClient = new HttpClient();
+                using var httpClient = new HttpClient();
                 httpClient.DefaultRequestHeaders.Accept.Clear();
                 ServicePointManager.Expect100Continue = true;
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
 
                 /* Build POST Message */
-                var message = new HttpRequestMessage
+                using var message = new HttpRequestMessage
                 {
                     Method = HttpMethod.Post,
                     RequestUri = new Uri(ConfigurationManager.AppSettings["zonosurl"].ToString()),
@@ -76,7 +76,7 @@ namespace ZonosApp
                 };
                       
 
-                var output = httpClient.SendAsync(message).Result;
+                using var output = httpClient.SendAsync(message).Result;
                 responseContent = output.Content.ReadAsStringAsync().Result;
                 WriteInfoLog(responseContent);                        
             }

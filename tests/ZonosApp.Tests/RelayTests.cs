@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Net.NetworkInformation;
 using System.Text;
 using Xunit;
 
@@ -31,6 +32,8 @@ namespace ZonosApp.Tests
             Assert.Equal("{\"version\":\"" + SiteFixture.Setting("zonosversionvalue") + "\",\"received\":" + json + "}", answer);
             var logs = Directory.GetFiles(SiteFixture.SiteFolder, "*InfoLog_*", SearchOption.AllDirectories);
             Assert.Contains(logs, log => File.ReadAllText(log).Contains("Message: " + json));
+            var zonosPort = new Uri(SiteFixture.Setting("zonosurl")).Port;
+            Assert.DoesNotContain(IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpConnections(), connection => connection.RemoteEndPoint.Port == zonosPort && connection.State == TcpState.Established);
         }
 
         [Fact]
