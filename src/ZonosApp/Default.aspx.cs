@@ -78,6 +78,7 @@ namespace ZonosApp
 
                 using var output = httpClient.SendAsync(message).Result;
                 responseContent = output.Content.ReadAsStringAsync().Result;
+                Response.StatusCode = (int)output.StatusCode;
                 WriteInfoLog(responseContent);                        
             }
                
@@ -88,7 +89,8 @@ namespace ZonosApp
                 {
 
                     WriteInfoLog(Convert.ToString(exception));
-                    responseContent = "[{\"Error\":" + Convert.ToString(exception) + "}]";
+                    responseContent = "[{\"Error\":" + HttpUtility.JavaScriptStringEncode(exception.Message, true) + "}]";
+                    Response.StatusCode = (int)HttpStatusCode.BadGateway;
 
                 }
             }
@@ -96,7 +98,8 @@ namespace ZonosApp
             {
 
                 WriteInfoLog(Convert.ToString(exception.Message));
-                responseContent = "[{\"Error\":" + exception.Message + "}]";
+                responseContent = "[{\"Error\":" + HttpUtility.JavaScriptStringEncode(exception.Message, true) + "}]";
+                Response.StatusCode = (int)HttpStatusCode.BadGateway;
             }
             Response.Write(responseContent);
         }

@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Net;
 using System.Net.NetworkInformation;
 using System.Text;
 using Xunit;
@@ -15,11 +16,16 @@ namespace ZonosApp.Tests
             this.site = site;
         }
 
-        private static string Post(string body)
+        private static HttpResponseMessage Send(string body)
         {
             using var client = new HttpClient();
             var content = new StringContent(body, Encoding.UTF8, "application/x-www-form-urlencoded");
-            return client.PostAsync("http://127.0.0.1:8080/", content).Result.Content.ReadAsStringAsync().Result;
+            return client.PostAsync("http://127.0.0.1:8080/", content).Result;
+        }
+
+        private static string Post(string body)
+        {
+            return Send(body).Content.ReadAsStringAsync().Result;
         }
 
         [Fact]
@@ -37,6 +43,12 @@ namespace ZonosApp.Tests
         }
 
         [Fact]
+        public void ErrorStatusFromZonosIsRelayed()
+        {
+            Assert.Equal(HttpStatusCode.BadRequest, Send("not json").StatusCode);
+        }
+
+        [Fact]
         public void EmptyPostGetsTheCode400Answer()
         {
             Assert.Equal("{\"code\":400,\"message\":\"Unable to process JSON\"}", Post(""));
@@ -48,7 +60,10 @@ namespace ZonosApp.Tests
             Process.Start("pkill", "-f ZonosHook.dll").WaitForExit();
             try
             {
-                Assert.StartsWith("[{\"Error\":", Post("%7B%7D"));
+                var answer = Send("%7B%7D");
+                Assert.Equal(HttpStatusCode.BadGateway, answer.StatusCode);
+                var error = System.Text.Json.JsonDocument.Parse(answer.Content.ReadAsStringAsync().Result).RootElement[0].GetProperty("Error").GetString();
+                Assert.DoesNotContain(" at ", error);
             }
             finally
             {
