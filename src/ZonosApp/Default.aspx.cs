@@ -36,7 +36,7 @@ namespace ZonosApp
                 return;
             }
 
-            responseContent = Server.UrlDecode(read).ToString();
+            responseContent = Server.UrlDecode(read);
             WriteInfoLog(responseContent);
             GetZonosResult(responseContent);
 
@@ -97,7 +97,7 @@ namespace ZonosApp
             catch (Exception exception)
             {
 
-                WriteInfoLog(Convert.ToString(exception.Message));
+                WriteInfoLog(exception.Message);
                 responseContent = "[{\"Error\":" + HttpUtility.JavaScriptStringEncode(exception.Message, true) + "}]";
                 Response.StatusCode = (int)HttpStatusCode.BadGateway;
             }
@@ -111,8 +111,7 @@ namespace ZonosApp
         /// <param name="message"></param>
         public static void WriteInfoLog(string message)
         {
-            string filepth = "";
-            filepth = PhysicalApplicationPath + "/ExceptionLogs"; //Text File Path
+            string filepth = PhysicalApplicationPath + "/ExceptionLogs"; //Text File Path
             try
             {
                 if (!Directory.Exists(filepth))
